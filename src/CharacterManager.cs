@@ -28,6 +28,7 @@ public class CharacterManager : MonoBehaviour
         characterIconMats = Resources.LoadAll("materials/character_map/main", typeof(Material)).Cast<Material>().ToArray();
         characterIconMatsSub = Resources.LoadAll("materials/character_map/sub", typeof(Material)).Cast<Material>().ToArray();
         characterIconMatsCp = Resources.LoadAll("materials/character_map/cp", typeof(Material)).Cast<Material>().ToArray();
+        map.OnInitialized += OnMapLoaded;
     }
 
     /// <summary>

@@ -110,6 +110,7 @@ public class DataManager : MonoBehaviour
                     if (!userdata.gainedItem_ending.Contains(target))
                     {
                         userdata.gainedItem_ending.Add(target);
+                        userdata.newItem_ending.Add(target);
                     }
                     break;
             }

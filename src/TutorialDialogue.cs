@@ -39,6 +39,7 @@ public class TutorialDialogue : MonoBehaviour
         DialogueScrn.SetActive(true);
         ItemScrn.SetActive(false);
         MissionEndScrn.SetActive(false);
+        contentContainer.transform.Find("ContentDialogue").GetComponent<Button>().onClick.AddListener(NextDialogue);
     }
 
     // 對話畫面
