@@ -263,9 +263,9 @@ public class CharacterManager : MonoBehaviour
         foreach(var condition in sc)
         {
             var denyList = info.mission.FindAll(x => x.mission_id != condition);
-            // The first non-empty filter seeds the result; if an intersection ever comes out
-            // empty, the next filter reseeds it instead of keeping it empty.
-            if(!returnList.Any())
+            // The first condition's filter seeds the result; later filters only narrow it, so an
+            // intersection that comes out empty stays empty.
+            if(condition == sc[0])
             {
                 returnList.AddRange(denyList);
             }

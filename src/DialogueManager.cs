@@ -224,9 +224,9 @@ public class DialogueManager : MonoBehaviour
         //update answer, if followingDialogue is empty then to next dialogue; otherwise, to answer
         if (dialogueInfo.dialogue[currentDialogue].select[selectNum].following.Count > 0)
         {
-            // CreateAnswer starts from nextAnswer, which holds the value left by the previous
-            // selection's replies and is never reset here, so a second question in the same
-            // mission does not start at reply 0.
+            // CreateAnswer starts from nextAnswer, so each chosen option's replies start at its
+            // first.
+            nextAnswer = 0;
             CreateAnswer();
         }
         else

@@ -93,10 +93,10 @@ public class TicketManager : MonoBehaviour
             var conditionMatch = noteInfo.note.FindAll(x => x.next_mission != mission);
 
             // 限定在同一層
-            if (!NoteList.Any())
+            if (mission == user.startCondition[0])
             {
-                // An empty list is seeded from the current matches, so a list that becomes empty
-                // partway through starts again from the next mission.
+                // The first mission's matches seed the list; later ones only narrow it, so a list
+                // that becomes empty partway through stays empty.
                 NoteList.AddRange(conditionMatch);
             }
             else
