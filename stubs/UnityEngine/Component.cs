@@ -95,11 +95,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            Engine.invokes.Add(new InvokeTimer(this, methodName, Engine.time + time, 0));
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.invokes.Add(new InvokeTimer(this, methodName, Engine.time + time, repeatRate));
@@ -108,11 +103,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName)
         {
             return Engine.invokes.Exists(x => x.owner == this && x.method == methodName);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(x => x.owner == this && x.method == methodName);
         }
     }
 }

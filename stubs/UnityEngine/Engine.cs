@@ -62,7 +62,7 @@ namespace UnityEngine
         public static SceneData pendingScene;
         public static AsyncOperation pendingOperation;
 
-        private static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool InScene(GameObject go)
         {
@@ -106,37 +106,30 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + e);
         }
 
-        private static MethodInfo[] Methods(Type type, string name)
+        private static MethodInfo Method(Type type, string name)
         {
-            if (!methodCache.TryGetValue((type, name), out MethodInfo[] found))
+            if (!methodCache.TryGetValue((type, name), out MethodInfo found))
             {
-                var list = new List<MethodInfo>();
-                for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(m => m.Name == name && m.GetParameters().Length <= 1));
+                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 }
-                found = list.ToArray();
                 methodCache[(type, name)] = found;
             }
             return found;
         }
 
-        /// <summary>Calls a message by name; false when the behaviour has no such method.</summary>
-        public static bool Send(MonoBehaviour behaviour, string name, object value = null)
+        /// <summary>Calls a message by name, whatever its access; false when there is none.</summary>
+        public static bool Send(MonoBehaviour behaviour, string name)
         {
-            MethodInfo[] methods = Methods(behaviour.GetType(), name);
-            MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Length == (value == null ? 0 : 1))
-                ?? methods.FirstOrDefault();
+            MethodInfo method = Method(behaviour.GetType(), name);
             if (method == null)
             {
                 return false;
             }
             try
             {
-                object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
-                object result = method.Invoke(behaviour, args);
-                if (result is IEnumerator routine)
+                if (method.Invoke(behaviour, null) is IEnumerator routine)
                 {
                     StartCoroutine(behaviour, routine);
                 }

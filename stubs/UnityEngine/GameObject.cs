@@ -138,28 +138,13 @@ namespace UnityEngine
             return Engine.LiveObjects().Where(x => x.activeInHierarchy && x.tag == tag).ToArray();
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         /// <summary>Calls the method, whatever its access, on each MonoBehaviour of the object.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
             bool received = false;
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
             {
-                received |= Engine.Send(behaviour, methodName, value);
+                received |= Engine.Send(behaviour, methodName);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {

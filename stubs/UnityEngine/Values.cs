@@ -1,21 +1,9 @@
-// Stand-in for Unity's value types and clocks: Vector2, Vector3 (== approximate as in Unity),
+// Stand-in for Unity's value types and clocks: Vector3 (== approximate as in Unity),
 // Color, Mathf and Time (simulated, a fixed step a frame).
 using System;
 
 namespace UnityEngine
 {
-    public struct Vector2
-    {
-        public float x;
-        public float y;
-
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
-    }
-
     public struct Vector3
     {
         public float x;
@@ -27,11 +15,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public static Vector3 zero
-        {
-            get { return new Vector3(0, 0, 0); }
         }
 
         public static Vector3 one
@@ -143,16 +126,6 @@ namespace UnityEngine
             return Math.Abs(f);
         }
 
-        public static float Min(float a, float b)
-        {
-            return Math.Min(a, b);
-        }
-
-        public static float Max(float a, float b)
-        {
-            return Math.Max(a, b);
-        }
-
         public static float Clamp01(float value)
         {
             return value < 0 ? 0 : value > 1 ? 1 : value;
@@ -174,11 +147,6 @@ namespace UnityEngine
         public static float time
         {
             get { return (float)Engine.time; }
-        }
-
-        public static int frameCount
-        {
-            get { return Engine.frame; }
         }
     }
 }
