@@ -67,6 +67,7 @@ public static class Scenes
         GameObject marker = Prefab(name, typeof(CharacterSensor), typeof(CharacterOnTouch), typeof(GeoToWorldConverter),
             typeof(BoxCollider), typeof(MeshRenderer));
         marker.GetComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+        marker.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         Make(marker, "Image", typeof(MeshRenderer));
         Make(marker, "ButtonChat", typeof(MeshRenderer));
         return marker;

@@ -15,8 +15,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
     // declaration for sending coins count to GUI for confirmation
     public Text coinAmount;
 
-    private static IStoreController m_StoreController;          // Reference to the Purchasing system.
-    private static IExtensionProvider m_StoreExtensionProvider; // Reference to store-specific Purchasing subsystems.
+    private IStoreController m_StoreController;          // Reference to the Purchasing system.
+    private IExtensionProvider m_StoreExtensionProvider; // Reference to store-specific Purchasing subsystems.
 
     void Start()
     {
