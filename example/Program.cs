@@ -8,7 +8,10 @@ public static class Program
     {
         Console.WriteLine(Commands.Help);
         Game.Start();
+        EngineHost.RunFrame();
+        Console.Write(EngineHost.Show());
         EngineHost.Settle(5);
+        Console.Write(EngineHost.Show());
 
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
