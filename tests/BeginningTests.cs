@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,22 +44,15 @@ public class BeginningTests : GameTest
     [Fact]
     public void NoServiceKeepsSplashWithVideo()
     {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
+        string log = Logged(() =>
         {
             Game.Start();
             Environment.SetEnvironmentVariable("CONTENT_SERVER", "http://127.0.0.1:1/");
             EngineHost.Settle(5);
             Play("wait 5");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
         Assert.Equal("00-Splash", EngineHost.ActiveScene);
-        Assert.Contains(": https://content-service.example/character", log.ToString());
+        Assert.Contains(": https://content-service.example/character", log);
     }
 
     [Fact]

@@ -64,6 +64,28 @@ public abstract class GameTest
         }
     }
 
+    /// <summary>What the game prints while the commands play.</summary>
+    protected string Logged(Action play)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            play();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    protected string Logged(string command)
+    {
+        return Logged(() => Play(command));
+    }
+
     protected UserData Saved
     {
         get { return JsonUtility.FromJson<UserData>(File.ReadAllText(UserFile)); }

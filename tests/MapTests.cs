@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -230,19 +228,9 @@ public class MapTests : GameTest
     public void MissingDialogueKeepsLoadingScreen()
     {
         StartOnMap(d => d.startCondition.Add("NY01"));
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            Begin("SQ02");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        string log = Logged(() => Begin("SQ02"));
 
-        Assert.Contains("404 Not Found: https://dialogue-server.example/sq-dialogue/SQ02/en_us", log.ToString());
+        Assert.Contains("404 Not Found: https://dialogue-server.example/sq-dialogue/SQ02/en_us", log);
         Assert.True(Shown("LoadingScrn"));
         Assert.Equal(1, Get<RawImage>("LoadingScrn").canvasRenderer.GetAlpha());
         Assert.False(Get<Button>("ButtonConversation").interactable);

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -8,23 +6,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    private static string Logged(string command)
-    {
-        TextWriter old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            Commands.Run(command);
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.Empty(EngineHost.Errors);
-        return log.ToString();
-    }
-
     private static List<string> Kids(string path, bool text = false)
     {
         var list = new List<string>();
