@@ -23,9 +23,6 @@ namespace Mapbox.Map
 {
     public struct CanonicalTileId
     {
-        public int Z;
-        public int X;
-        public int Y;
     }
 }
 

@@ -4,15 +4,12 @@ namespace UnityEngine.Video
 {
     public enum VideoSource
     {
-        VideoClip,
-        Url
+        VideoClip
     }
 
     public enum VideoAudioOutputMode
     {
-        None,
-        AudioSource,
-        Direct
+        AudioSource
     }
 
     public class VideoClip : Object

@@ -25,11 +25,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();

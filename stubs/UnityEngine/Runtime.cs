@@ -12,9 +12,7 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXPlayer,
-        WindowsPlayer,
         IPhonePlayer,
-        Android,
         LinuxPlayer
     }
 
