@@ -62,6 +62,13 @@ public static class Scenes
         Button(canvas, "ButtonTutorial", "Tutorial", control.tutorialManager, "OnClickTutorialButton");
     }
 
+    private static GameObject LoadingScreen(GameObject canvas)
+    {
+        GameObject loading = Make(canvas, "LoadingScrn", typeof(RawImage));
+        loading.GetComponent<RawImage>().texture = Texture("ui/loading");
+        return loading;
+    }
+
     private static GameObject Marker(string name)
     {
         GameObject marker = Prefab(name, typeof(CharacterSensor), typeof(CharacterOnTouch), typeof(GeoToWorldConverter),
@@ -90,8 +97,7 @@ public static class Scenes
         cam.transform.localPosition = new Vector3(0, 36, 0);
         AudioSource startSfx = Audio(null, "StartSfxPlayer", "sfx/start");
         GameObject canvas = Make("Canvas");
-        GameObject loading = Hidden(Make(canvas, "LoadingScrn", typeof(RawImage)));
-        loading.GetComponent<RawImage>().texture = Texture("ui/loading");
+        GameObject loading = Hidden(LoadingScreen(canvas));
         GameObject touchProtector = Hidden(Make(canvas, "TouchProtector", typeof(Image)));
 
         CharacterManager cm = Make("CharacterManager", typeof(CharacterManager)).GetComponent<CharacterManager>();
@@ -219,8 +225,7 @@ public static class Scenes
         GameObject arScrn = Make(canvas, "ArScrn", typeof(RawImage));
         GameObject dialogueScrn = Make(canvas, "DialogueScrn", typeof(RawImage));
         GameObject endScrn = DialogueParts(canvas, out GameObject itemScrn, out GameObject itemButton);
-        GameObject loading = Make(canvas, "LoadingScrn", typeof(RawImage));
-        loading.GetComponent<RawImage>().texture = Texture("ui/loading");
+        GameObject loading = LoadingScreen(canvas);
 
         DialogueManager dm = Make("DialogueManager", typeof(DialogueManager)).GetComponent<DialogueManager>();
         dm.Cam = cam;
@@ -267,8 +272,7 @@ public static class Scenes
         GameObject canvas = Make("Canvas");
         GameObject dialogueScrn = Make(canvas, "DialogueScrn", typeof(RawImage));
         GameObject endScrn = DialogueParts(canvas, out GameObject itemScrn, out GameObject itemButton);
-        GameObject loading = Make(canvas, "LoadingScrn", typeof(RawImage));
-        loading.GetComponent<RawImage>().texture = Texture("ui/loading");
+        GameObject loading = LoadingScreen(canvas);
 
         TutorialArMode arMode = Make("TutorialArMode", typeof(TutorialArMode)).GetComponent<TutorialArMode>();
         arMode.DialogueScrn = dialogueScrn;
