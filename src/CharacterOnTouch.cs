@@ -69,6 +69,11 @@ public class CharacterOnTouch : MonoBehaviour
             
             isCoroutineRunning = false;
         }
+        else
+        {
+            // A touch during the expansion leaves the load to the running one.
+            yield break;
+        }
 
         AsyncOperation AO = SceneManager.LoadSceneAsync("04-Dialogue");
         while(!AO.isDone)

@@ -200,9 +200,9 @@ public class LaptopManager : MonoBehaviour
         foreach (var x in datatmp.gainedItem_character)
         {
             // Gained ids look like "<character>_<nn>"; cutting at the last underscore leaves the
-            // character id, so "naomi_oshiro_02" gives "naomi_oshiro". An id without an underscore
-            // makes LastIndexOf return -1 and Substring throw.
-            var tmpstr = x.Substring(0, x.LastIndexOf("_"));
+            // character id, so "naomi_oshiro_02" gives "naomi_oshiro". An id without an underscore,
+            // such as an empty entry, is kept whole.
+            var tmpstr = x.LastIndexOf("_") < 0 ? x : x.Substring(0, x.LastIndexOf("_"));
             if (!target.Contains(tmpstr))
             {
                 target.Add(tmpstr);

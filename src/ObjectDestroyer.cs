@@ -6,9 +6,8 @@ public class ObjectDestroyer : MonoBehaviour
     void Awake()
     {
         MusicManager = GameObject.FindGameObjectsWithTag("MusicManager");
-        // Acts only when more than two tagged objects exist. It then keeps the first one found and
-        // destroys the rest.
-        if (MusicManager.Length > 2)
+        // Keeps the first tagged object found and destroys the rest.
+        if (MusicManager.Length > 1)
         {
             for (int i = 1; i < MusicManager.Length; i++)
             {

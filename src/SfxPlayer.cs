@@ -121,13 +121,13 @@ public class SfxPlayer : MonoBehaviour
 
             if (index != -1)
             {
-                // If the next line shares the effect, it loops and is not restarted while playing,
-                // so it runs across lines. A different effect plays once, and clearing loop lets
+                // If the next line shares the effect, it loops and is not restarted while that clip
+                // plays, so it runs across lines. A different effect plays once, and clearing loop lets
                 // an earlier looping clip end after its current pass.
                 if (sfx_id == nextSfx)
                 {
                     // 播放上個音效
-                    if (!SfxPlayer.currentSfx.isPlaying)
+                    if (!SfxPlayer.currentSfx.isPlaying || SfxPlayer.currentSfx.clip != sfxs[index])
                     {
                         SfxPlayer.currentSfx.clip = sfxs[index];
                         SfxPlayer.currentSfx.Play();

@@ -193,7 +193,7 @@ public class TicketManager : MonoBehaviour
                     thisTicket.transform.SetParent(TicketContainer.transform, false);
 
                     // 點選開啟出場券確認畫面
-                    thisTicket.GetComponent<Toggle>().onValueChanged.AddListener(delegate { OnClickTicketOption(thisTicket, thisNote.next_mission); });
+                    thisTicket.GetComponent<Toggle>().onValueChanged.AddListener(delegate (bool isOn) { if (isOn) { OnClickTicketOption(thisTicket, thisNote.next_mission); } });
 
                     // 加群組 系統控制
                     thisTicket.GetComponent<Toggle>().group = TicketContainer.GetComponent<ToggleGroup>();

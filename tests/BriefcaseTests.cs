@@ -139,6 +139,8 @@ public class BriefcaseTests : GameTest
         Assert.Empty(DataManager.Instance.userdata.ticketActive_mission);
 
         Play("tap TicketContainer/TP01", "tap ButtonYes");
+        Assert.True(Shown("LoadingScrn"));
+        Assert.NotEqual(Above("TP01"), Cam);
         Assert.False(Shown("TicketScrn"));
         Assert.Equal(1, Saved.ticketCount);
         Assert.Equal(List("TP01"), Saved.ticketActive_mission);

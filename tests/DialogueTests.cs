@@ -91,7 +91,15 @@ public class DialogueTests : GameTest
         StartOnMap(d => d.startCondition.Add("NY01"));
         Play("goto NY02", "tap NY02", "tap ButtonConversation", "tap question", "tap 0", "tap answer");
         Assert.Equal("Fine, come in.", Txt("answer"));
-        Play("tap answer", "tap question", "tap 0");
+        EngineHost.Tap("answer");
+        EngineHost.RunFrame();
+        EngineHost.Tap("question");
+        EngineHost.RunFrame();
+        EngineHost.Tap("0");
+        AudioSource sfx = Get<AudioSource>("SfxPlayer");
+        Assert.True(sfx.loop && sfx.isPlaying);
+        Assert.Equal("rain", sfx.clip.name);
+        Play("wait 1");
         Assert.Equal("Good choice.", Txt("answer"));
         Play("tap answer");
         Assert.Equal("The tea is ready.", Txt("answer"));

@@ -131,6 +131,7 @@ public class MapTests : GameTest
         EngineHost.Tap("Characters/NY01");
         Assert.True(Get<AudioSource>("StartSfxPlayer").isPlaying);
         Assert.True(Obj("Characters/NY01").transform.localScale.y < 1);
+        EngineHost.Tap("Characters/NY01");
         bool loading = false;
         for (int i = 0; i < 90 && EngineHost.ActiveScene == "03-MainMap"; i++)
         {

@@ -171,7 +171,7 @@ public class MenuTests : GameTest
         StartOnMap(d =>
         {
             d.language = "zh_tw";
-            d.gainedItem_character.AddRange(List("naomi_oshiro_02", "danny_lin_01"));
+            d.gainedItem_character.AddRange(List("naomi_oshiro_02", "", "danny_lin_01"));
             d.newItem_character.Add("naomi_oshiro_02");
         });
         Play("tap BriefcaseButton", "tap ButtonLaptop");
