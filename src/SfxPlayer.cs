@@ -122,8 +122,8 @@ public class SfxPlayer : MonoBehaviour
             if (index != -1)
             {
                 // If the next line shares the effect, it loops and is not restarted while that clip
-                // plays, so it runs across lines. A different effect plays once, and clearing loop lets
-                // an earlier looping clip end after its current pass.
+                // plays, so it runs across lines. A different effect plays once, and clearing loop
+                // lets an earlier looping clip end after its current pass.
                 if (sfx_id == nextSfx)
                 {
                     // 播放上個音效
