@@ -78,13 +78,14 @@ public class CharacterLoader : MonoBehaviour
         {
             yield return www.Send();
 
-            // On failure nothing is assigned and the event is not raised, so the preload never
-            // hears of this step.
+            // On failure the local copy is read instead; without one, nothing is assigned and the
+            // preload never hears of this step.
             if (www.isNetworkError || www.isHttpError)
             {
                 loadingError = true;
                 errorMsg = www.error + ": " + CHARACTER_REQUEST_URL;
                 Debug.Log(errorMsg);
+                GetCharacterInfoViaAsset();
             }
             else
             {

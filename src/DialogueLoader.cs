@@ -75,13 +75,14 @@ public class DialogueLoader : MonoBehaviour
         using(UnityWebRequest www = UnityWebRequest.Get(DIALOGUE_REQUEST_URL))
         {
             yield return www.Send();
-            // On failure the error is only logged; the load-done event is never raised, so the
-            // dependent loaders do not run.
+            // On failure the local copy is read instead; without one, the load-done event is never
+            // raised, so the dependent loaders do not run.
             if(www.isNetworkError || www.isHttpError)
             {
                 loadingError = true;
                 errorMsg = www.error + ": " + DIALOGUE_REQUEST_URL;
                 Debug.Log(errorMsg);
+                StartCoroutine(GetDialogueInfoViaAsset());
             }
             else
             {

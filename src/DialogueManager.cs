@@ -328,8 +328,8 @@ public class DialogueManager : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(fileName))
         {
-            // This placeholder is always replaced or unused; each case assigns from a Find result.
-            Texture image = new Texture();
+            // Each case assigns from a Find result.
+            Texture image = null;
 
             switch (imgType)
             {

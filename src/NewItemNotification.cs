@@ -124,9 +124,8 @@ public class NewItemNotification : MonoBehaviour
         UserData data = DataManager.Instance.userdata;
         LaptopManager LaptopM = GetComponent<LaptopManager>();
         HistoryManager HistoryM = GetComponent<HistoryManager>();
-        // This placeholder GameObject is created on every call and only replaced when type matches
-        // a case.
-        Transform transform = new GameObject().transform;
+        // Each caller passes one of the four types, whose case finds the thumbnail.
+        Transform transform = null;
 
         switch (type)
         {

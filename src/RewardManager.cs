@@ -11,6 +11,8 @@ public class RewardManager : MonoBehaviour
     
     private int newCoinCount;
     private int newTicketCount;
+    // The complete button waits for both counts to finish
+    private int countsRunning;
 
     private const string prefix = " + ";
     private const string purchase = "item006";
@@ -61,6 +63,7 @@ public class RewardManager : MonoBehaviour
     {
         UserData userData = DataManager.Instance.userdata;
         MissionEndScrn.interactable = false;
+        countsRunning = 2;
         StartCoroutine(CountPlusEffect(userData.coinCount, newCoinCount, rewardCoinText));
         StartCoroutine(CountPlusEffect(userData.ticketCount, newTicketCount, rewardPurchaseText));
     }
@@ -76,7 +79,7 @@ public class RewardManager : MonoBehaviour
         if (newCount == 0)
         {
             rewardText.text = initialCount.ToString() + prefix + newCount.ToString();
-            MissionEndScrn.interactable = true;
+            MissionEndScrn.interactable = --countsRunning == 0;
             yield break;
         }
 
@@ -88,7 +91,7 @@ public class RewardManager : MonoBehaviour
             
         }
 
-        MissionEndScrn.interactable = true;
+        MissionEndScrn.interactable = --countsRunning == 0;
     }
 
     // 確認獎勵

@@ -254,7 +254,8 @@ public class SettingManager : MonoBehaviour {
     public void Cancel()
     {
         GameObject cancelBtn = EventSystem.current.currentSelectedGameObject;
-        if (cancelBtn.transform.parent.gameObject == LocationPanel)
+        // With no saved location there is no toggle to tick again
+        if (cancelBtn.transform.parent.gameObject == LocationPanel && !string.IsNullOrEmpty(DataManager.Instance.userdata.location))
         {
             GameObject.Find(DataManager.Instance.userdata.location).GetComponent<Toggle>().isOn = true;
         }

@@ -85,10 +85,8 @@ public class StoryCityController : MonoBehaviour {
             }
 
             SetFlyingScreen(false);
-        }
-            // This runs even when the guard skipped the body, so a second call made while a switch
-            // is running clears the flag.
             isCoroutineRunning = false;
+        }
     }
 
     private void SetFlyingScreen(bool isOn)
@@ -118,6 +116,12 @@ public class StoryCityController : MonoBehaviour {
     /// </summary>
     public void OnClickFlight()
     {
+        // A tap during a running switch is ignored, so the saved city stays the one the icons show
+        if (isCoroutineRunning)
+        {
+            return;
+        }
+
         var userdataTmp = DataManager.Instance.userdata.story_location;
         if (userdataTmp == "NYL")
         {

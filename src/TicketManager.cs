@@ -296,9 +296,19 @@ public class TicketManager : MonoBehaviour
 
             // 扣除出場券
             user.ticketCount--;
+            TicketCount.GetComponent<Text>().text = ticketNumTxt + user.ticketCount.ToString();
 
             // 存出場券道具使用
             DataManager.Instance.UpdateTicketActiveMission(selectedMission.name, true);
+
+            // With the last ticket spent, the unused options are disabled as CreateTicketOption does
+            if (user.ticketCount < 1)
+            {
+                foreach (Transform option in TicketContainer.transform)
+                {
+                    option.GetComponent<Toggle>().interactable = user.ticketActive_mission.Contains(option.name);
+                }
+            }
 
             // 存檔
             DataManager.Instance.SaveUserData();

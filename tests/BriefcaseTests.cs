@@ -150,6 +150,7 @@ public class BriefcaseTests : GameTest
         Assert.Equal(Above("TP01"), Cam);
 
         Play("tap ButtonTicket");
+        Assert.Equal("Tickets: 1", Get<Text>("TicketCount").text);
         Assert.Equal("Go to Taipei 101 (used)", Label("TP01"));
         Play("tap TicketContainer/SQ01", "tap ButtonYes");
         Assert.Equal("New York", Get<Text>("StoryCity").text);
@@ -159,7 +160,10 @@ public class BriefcaseTests : GameTest
         Play("wait 50");
         Assert.Equal(Above("SQ01"), Cam);
 
-        Play("tap ButtonTicket", "tap TicketContainer/TP01");
+        Play("tap ButtonTicket");
+        Assert.Equal("Tickets: 0", Get<Text>("TicketCount").text);
+        Assert.False(Get<Toggle>("TicketContainer/SQ02").interactable);
+        Play("tap TicketContainer/TP01");
         Assert.Equal("Taipei", Get<Text>("StoryCity").text);
         Assert.Equal(Above("TP01"), Cam);
         Assert.Equal(0, Saved.ticketCount);

@@ -140,7 +140,9 @@ public class MenuTests : GameTest
         Assert.Equal("花費 ", LocalizationManager.Instance.GetLocalizedValue("StoreManager_coinDetailPre"));
         Play("tap ButtonLanguage");
         Assert.True(On("LanguageList/zh_tw"));
-        Play("tap LanguagePanel/Cancel", "tap ButtonLocation", "tap LocationList/US", "tap LocationPanel/ButtonConfirm", "wait 5");
+        Play("tap LanguagePanel/Cancel", "tap ButtonLocation", "tap LocationPanel/Cancel");
+        Assert.False(Shown("LocationPanel"));
+        Play("tap ButtonLocation", "tap LocationList/US", "tap LocationPanel/ButtonConfirm", "wait 5");
         Assert.Equal("US", Saved.location);
         Assert.Equal("02-GameTitle", EngineHost.ActiveScene);
     }

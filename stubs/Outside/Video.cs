@@ -52,7 +52,7 @@ namespace UnityEngine.Video
         public void Prepare()
         {
             isPrepared = clip != null;
-            texture = new Texture { name = clip == null ? "" : clip.name };
+            texture = new Texture2D { name = clip == null ? "" : clip.name };
         }
 
         public void Play()

@@ -10,6 +10,10 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
+        // As in the engine, only a kind of texture is made, never a bare Texture
+        protected Texture()
+        {
+        }
     }
 
     public class Texture2D : Texture

@@ -128,10 +128,10 @@ namespace PedometerU.Tests
         }
 
         /// <summary>
-        /// Method 4 - OnDisable
-        /// This method is responsible to stop Pedomter
+        /// Method 4 - OnDestroy
+        /// This method is responsible to stop Pedomter, which Start makes only once
         /// </summary>
-        void OnDisable()
+        void OnDestroy()
         {
             pedometer.Dispose();
             pedometer = null;
