@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,17 +43,28 @@ public class BeginningTests : GameTest
     }
 
     [Fact]
-    public void NoServiceKeepsSplashWithVideo()
+    public void NoServiceKeepsSplashWithVideoAndReadsLocalCharacters()
     {
-        string log = Logged(() =>
+        string local = Path.Combine(Application.streamingAssetsPath, "local", "character.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(local));
+        File.WriteAllText(local, "{\"character\":[{\"character_id\":\"local_only\"}]}");
+        try
         {
-            Game.Start();
-            Environment.SetEnvironmentVariable("CONTENT_SERVER", "http://127.0.0.1:1/");
-            EngineHost.Settle(5);
-            Play("wait 5");
-        });
-        Assert.Equal("00-Splash", EngineHost.ActiveScene);
-        Assert.Contains(": https://content-service.example/character", log);
+            string log = Logged(() =>
+            {
+                Game.Start();
+                Environment.SetEnvironmentVariable("CONTENT_SERVER", "http://127.0.0.1:1/");
+                EngineHost.Settle(5);
+                Play("wait 5");
+            });
+            Assert.Equal("00-Splash", EngineHost.ActiveScene);
+            Assert.Contains(": https://content-service.example/character", log);
+            Assert.Equal(List("local_only"), CharacterLoader.characterInfo.character.Select(x => x.character_id).ToList());
+        }
+        finally
+        {
+            File.Delete(local);
+        }
     }
 
     [Fact]
