@@ -124,8 +124,7 @@ public class CharacterLoader : MonoBehaviour
         if (File.Exists(filePath))
         {
             string dataAsJson = File.ReadAllText(filePath);
-            CharacterInfo loadedDataTmp = JsonUtility.FromJson<CharacterInfo>(dataAsJson);
-            characterInfo = loadedDataTmp;
+            characterInfo = JsonUtility.FromJson<CharacterInfo>(dataAsJson);
 
             characterLoaded = true;
             if (IsCharacterLoaded != characterLoaded && OnBoolChange != null)

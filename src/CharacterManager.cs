@@ -271,8 +271,7 @@ public class CharacterManager : MonoBehaviour
             }
             else
             {
-                var tmp = returnList.Intersect(denyList).ToList();
-                returnList = tmp;
+                returnList = returnList.Intersect(denyList).ToList();
             }
         }
         return returnList;
@@ -294,8 +293,7 @@ public class CharacterManager : MonoBehaviour
             }
             else
             {
-                var tmp = returnList.Union(excludeList).ToList();
-                returnList = tmp;
+                returnList = returnList.Union(excludeList).ToList();
             }
         }
         return returnList;

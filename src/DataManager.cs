@@ -229,9 +229,7 @@ public class DataManager : MonoBehaviour
         if (File.Exists(filePath))
         {
             string dataAsJson = File.ReadAllText(filePath);
-            UserData userData = JsonUtility.FromJson<UserData>(dataAsJson);
-
-            userdata = userData;
+            userdata = JsonUtility.FromJson<UserData>(dataAsJson);
 
             Debug.Log("----- Load User File -----");
         }

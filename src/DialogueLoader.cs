@@ -86,8 +86,7 @@ public class DialogueLoader : MonoBehaviour
             }
             else
             {
-                DialogueInfo info = DialogueInfo.CreateFromJSON(www.downloadHandler.text);
-                dialogueInfo = info;
+                dialogueInfo = DialogueInfo.CreateFromJSON(www.downloadHandler.text);
                 dialogueLoaded = true;
                 // Fires only on the first successful load and only if there is a subscriber; with
                 // none, IsDialogueLoaded stays false.
@@ -111,8 +110,7 @@ public class DialogueLoader : MonoBehaviour
         if(File.Exists(filePath))
         {
             string dataAsJson = File.ReadAllText(filePath);
-            DialogueInfo info = JsonUtility.FromJson<DialogueInfo>(dataAsJson);
-            dialogueInfo = info;
+            dialogueInfo = JsonUtility.FromJson<DialogueInfo>(dataAsJson);
             dialogueLoaded = true;
             if(IsDialogueLoaded != dialogueLoaded && OnBoolChange != null)
             {

@@ -86,8 +86,7 @@ public class TextureLoader : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(oneDialogue.background_image))
             {
-                string[] paths1 = PathSplitter("background_image", oneDialogue.background_image);
-                dialogueFileNames.Add(paths1);
+                dialogueFileNames.Add(PathSplitter("background_image", oneDialogue.background_image));
             }
 
             if (oneDialogue.select != null)
@@ -100,8 +99,7 @@ public class TextureLoader : MonoBehaviour
                         {
                             if(!string.IsNullOrEmpty(oneFollowing.background_image))
                             {
-                                string[] paths2 = PathSplitter("background_image", oneFollowing.background_image);
-                                dialogueFileNames.Add(paths2);
+                                dialogueFileNames.Add(PathSplitter("background_image", oneFollowing.background_image));
                             }
                         }
                     }
@@ -137,8 +135,7 @@ public class TextureLoader : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(oneDialogue.facial_exp))
             {
-                string[] paths1 = PathSplitter("facial_exp", oneDialogue.facial_exp);
-                dialogueFileNames.Add(paths1);
+                dialogueFileNames.Add(PathSplitter("facial_exp", oneDialogue.facial_exp));
             }
 
             if (oneDialogue.select != null)
@@ -151,8 +148,7 @@ public class TextureLoader : MonoBehaviour
                         {
                             if (!string.IsNullOrEmpty(oneFollowing.facial_exp))
                             {
-                                string[] paths2 = PathSplitter("facial_exp", oneFollowing.facial_exp);
-                                dialogueFileNames.Add(paths2);
+                                dialogueFileNames.Add(PathSplitter("facial_exp", oneFollowing.facial_exp));
                             }
                         }
                     }
@@ -187,8 +183,7 @@ public class TextureLoader : MonoBehaviour
             {
                 // Any effect with a target is loaded from the ending folder; targets that are not
                 // images simply fail to load and are skipped.
-                string path1 = oneDialogue.effect_obj.target;
-                dialogueFileNames.Add(path1);
+                dialogueFileNames.Add(oneDialogue.effect_obj.target);
             }
 
             if (oneDialogue.select != null)
@@ -201,8 +196,7 @@ public class TextureLoader : MonoBehaviour
                         {
                             if (!string.IsNullOrEmpty(oneFollowing.effect_obj.type) && !string.IsNullOrEmpty(oneFollowing.effect_obj.target))
                             {
-                                string path2 = oneFollowing.effect_obj.target;
-                                dialogueFileNames.Add(path2);
+                                dialogueFileNames.Add(oneFollowing.effect_obj.target);
                             }
                         }
                     }

@@ -102,8 +102,7 @@ public class TicketManager : MonoBehaviour
             else
             {
                 // Intersect uses the element type's own equality and drops duplicates.
-                var newTicketNoteList = NoteList.Intersect(conditionMatch).ToList();
-                NoteList = newTicketNoteList;
+                NoteList = NoteList.Intersect(conditionMatch).ToList();
             }
         }
 
@@ -124,8 +123,7 @@ public class TicketManager : MonoBehaviour
             else
             {
                 // Union keeps every note that matches any started mission, each only once.
-                var newTicketNoteList = ticketList.Union(matchEffect).ToList();
-                ticketList = newTicketNoteList;
+                ticketList = ticketList.Union(matchEffect).ToList();
             }
         }
 
