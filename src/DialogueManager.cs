@@ -193,7 +193,7 @@ public class DialogueManager : MonoBehaviour
 
         //create selection screen
 
-        GameObject selectionBox = Instantiate(SelectionPrefabs[dialogueInfo.dialogue[diaNum].select.Count - 2]) as GameObject;
+        GameObject selectionBox = Instantiate(SelectionPrefabs[dialogueInfo.dialogue[diaNum].select.Count - 2]);
         selectionBox.transform.SetParent(contentContainer.transform, false);
 
         for (int i = 0; i < dialogueInfo.dialogue[diaNum].select.Count; i++)

@@ -214,7 +214,7 @@ public class LaptopManager : MonoBehaviour
         // create all button, set color by userdata
         for (int i = 0; i < CharacterLoader.characterInGallery.character.Count; i++)
         {
-            GameObject iconTmp = Instantiate(ThumbFab) as GameObject;
+            GameObject iconTmp = Instantiate(ThumbFab);
             iconTmp.transform.SetParent(CharacterThumbs, false);
             // The thumbnail is named after the character id because clicks, notice icons and
             // detail lookups all find it by that name.
@@ -241,7 +241,7 @@ public class LaptopManager : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(target[i]))
             {
-                GameObject GalleryCharacter = Instantiate(CharacterDetailFab) as GameObject;
+                GameObject GalleryCharacter = Instantiate(CharacterDetailFab);
                 GalleryCharacter.name = target[i];
 
                 GalleryCharacter.transform.SetParent(GameObject.Find("CharacterDetail").transform, false);
@@ -272,7 +272,7 @@ public class LaptopManager : MonoBehaviour
                         string cValue = characterStoryKeys[j];
                         if (datatmp.gainedItem_character.Contains(cValue))
                         {
-                            GameObject unlockDescriptionPrefab = Instantiate(CharacterDescriptionFab) as GameObject;
+                            GameObject unlockDescriptionPrefab = Instantiate(CharacterDescriptionFab);
                             // FindIndex returns -1 if the item is absent, and LocalizedDescription
                             // would then index out of range.
                             int index = ItemLoader.itemInfo.item.FindIndex(x => x.item_id == cValue);
@@ -281,7 +281,7 @@ public class LaptopManager : MonoBehaviour
                         }
                         else
                         {
-                            GameObject lockDescriptionPrefab = Instantiate(CharacterDescriptionLockedFab) as GameObject;
+                            GameObject lockDescriptionPrefab = Instantiate(CharacterDescriptionLockedFab);
                             lockDescriptionPrefab.transform.SetParent(chara_detail_prefab_description.transform, false);
                         }
                     }
@@ -307,7 +307,7 @@ public class LaptopManager : MonoBehaviour
         // create all button, set color by userdata
         for (int i = 0; i < LocationLoader.locationInfo.location.Count; i++)
         {
-            GameObject iconTmp = Instantiate(ThumbFab) as GameObject;
+            GameObject iconTmp = Instantiate(ThumbFab);
             iconTmp.transform.SetParent(LocationThumbs, false);
             iconTmp.name = LocationLoader.locationInfo.location[i].location_id;
 
@@ -334,7 +334,7 @@ public class LaptopManager : MonoBehaviour
             // Empty entries in the saved list are skipped so no nameless detail pages are made.
             if (datatmp.gained_Location[i] != string.Empty)
             {
-                GameObject locationDetailPrefab = Instantiate(LocationDetailFab) as GameObject;
+                GameObject locationDetailPrefab = Instantiate(LocationDetailFab);
                 locationDetailPrefab.name = datatmp.gained_Location[i];
 
                 // show file detail
@@ -371,7 +371,7 @@ public class LaptopManager : MonoBehaviour
         // create all button, set color by userdata
         for (int i = 0; i < EndingLoader.endingInfo.ending.Count; i++)
         {
-            GameObject iconTmp = Instantiate(ThumbFab) as GameObject;
+            GameObject iconTmp = Instantiate(ThumbFab);
             iconTmp.transform.SetParent(EndingThumbs, false);
             iconTmp.name = EndingLoader.endingInfo.ending[i].ending_id;
 
@@ -397,7 +397,7 @@ public class LaptopManager : MonoBehaviour
         {
             if (datatmp.gainedItem_ending[i] != string.Empty)
             {
-                GameObject endingDetailPrefab = Instantiate(EndingDetailFab) as GameObject;
+                GameObject endingDetailPrefab = Instantiate(EndingDetailFab);
                 endingDetailPrefab.name = datatmp.gainedItem_ending[i];
 
                 // show file detail
