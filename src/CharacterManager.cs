@@ -303,10 +303,10 @@ public class CharacterManager : MonoBehaviour
     /// status 1 means available, 0 means locked. The chat button always starts hidden, and
     /// CharacterSensor turns it on by distance or ticket.
     /// </summary>
-    public void CharacterIconControl(GameObject thisCharacter, int staus, bool turnOn)//CharacterOnTouch, CharacterSensor 스크립트에서. 
+    public void CharacterIconControl(GameObject thisCharacter, int status, bool turnOn)//CharacterOnTouch, CharacterSensor 스크립트에서. 
     {
-        thisCharacter.GetComponent<CharacterSensor>().missionStatus = staus;
-        thisCharacter.GetComponent<CharacterOnTouch>().missionStatus = staus;
+        thisCharacter.GetComponent<CharacterSensor>().missionStatus = status;
+        thisCharacter.GetComponent<CharacterOnTouch>().missionStatus = status;
         thisCharacter.gameObject.transform.Find("Image").gameObject.SetActive(turnOn);
         thisCharacter.gameObject.transform.Find("ButtonChat").transform.GetComponent<MeshRenderer>().enabled = false; 
     }

@@ -384,14 +384,14 @@ public class DialogueManager : MonoBehaviour
             {
                 // Checked before OnGainItem, which updates userdata; checking afterwards would
                 // make every item look old.
-                bool iIsOld = userdata.gainedItem_item.Contains(item.item_id);
+                bool isOld = userdata.gainedItem_item.Contains(item.item_id);
 
                 //update userdata and check if it is the new item
                 ItemOrganizer.OnGainItem(item.type, item.item_id);
 
                 // Only newly gained "mission" items get a button; other types and repeats are
                 // recorded silently.
-                if (item.type == "mission" && iIsOld == false)
+                if (item.type == "mission" && isOld == false)
                 {
                     //create item button
                     GameObject button = Instantiate(ButtonShowItemFab);
@@ -488,7 +488,7 @@ public class DialogueManager : MonoBehaviour
             int countInStart = userdata.startCondition.IndexOf(dialogueInfo.dialogue[currentDialogue].effect_obj.target);
             userdata.startCondition.RemoveRange(countInStart, userdata.startCondition.Count - countInStart);
 
-            IsEndOfGAme(true);
+            IsEndOfGame(true);
         }
         else if (dialogueInfo.dialogue[currentDialogue].type == "question" && dialogueInfo.dialogue[currentDialogue].select[selectNum].following.Count != 0)
         {
@@ -499,14 +499,14 @@ public class DialogueManager : MonoBehaviour
                 userdata.startCondition.RemoveRange(countInStart, userdata.startCondition.Count - countInStart);
                 userdata.select_effectObj.Remove(dialogueInfo.dialogue[currentDialogue].select[selectNum].following[currentAnswer].effect_obj.target);
 
-                IsEndOfGAme(true);
+                IsEndOfGame(true);
             }
             else
             {
                 DataManager.Instance.UpdateFinishedMission(dialogueInfo.mission.mission_id);
                 DataManager.Instance.UpdateEncounteredLocation(dialogueInfo.mission.location_id);
 
-                IsEndOfGAme(false);
+                IsEndOfGame(false);
             }
         }
         else if (dialogueInfo.mission.mission_id == "TP12" || dialogueInfo.mission.mission_id == "TP13")
@@ -515,7 +515,7 @@ public class DialogueManager : MonoBehaviour
             int countInStart = userdata.startCondition.IndexOf("TP01");
             userdata.startCondition.RemoveRange(countInStart, userdata.startCondition.Count - countInStart);
 
-            IsEndOfGAme(true);
+            IsEndOfGame(true);
         }
         else
         {
@@ -523,7 +523,7 @@ public class DialogueManager : MonoBehaviour
             DataManager.Instance.UpdateFinishedMission(dialogueInfo.mission.mission_id);
             DataManager.Instance.UpdateEncounteredLocation(dialogueInfo.mission.location_id);
 
-            IsEndOfGAme(false);
+            IsEndOfGame(false);
         }
     }
 
@@ -556,7 +556,7 @@ public class DialogueManager : MonoBehaviour
         }
     }
 
-    void IsEndOfGAme(bool isGameEnd)
+    void IsEndOfGame(bool isGameEnd)
     {
         // save userdata
         if (!isGameEnd)

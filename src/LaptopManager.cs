@@ -74,9 +74,9 @@ public class LaptopManager : MonoBehaviour
     {
         CreateCharacterDictionary();
 
-        CreateEndingObeject();
-        CreateLocationObeject();
-        CreateCharacterObeject();
+        CreateEndingObject();
+        CreateLocationObject();
+        CreateCharacterObject();
 
         // Relies on a NewItemNotification on this same GameObject.
         GetComponent<NewItemNotification>().CreateGalleryNoticeIcon();
@@ -190,22 +190,22 @@ public class LaptopManager : MonoBehaviour
     /// Builds one thumbnail per gallery character, unlocked or locked, and then one hidden detail
     /// page per unlocked character.
     /// </summary>
-    private void CreateCharacterObeject()
+    private void CreateCharacterObject()
     {
-        var datatmp = DataManager.Instance.userdata;
+        var userdata = DataManager.Instance.userdata;
 
         List<string> target = new List<string>();
 
         // need to check if existed...
-        foreach (var x in datatmp.gainedItem_character)
+        foreach (var x in userdata.gainedItem_character)
         {
             // Gained ids look like "<character>_<nn>"; cutting at the last underscore leaves the
             // character id, so "naomi_oshiro_02" gives "naomi_oshiro". An id without an underscore,
             // such as an empty entry, is kept whole.
-            var tmpstr = x.LastIndexOf("_") < 0 ? x : x.Substring(0, x.LastIndexOf("_"));
-            if (!target.Contains(tmpstr))
+            var characterId = x.LastIndexOf("_") < 0 ? x : x.Substring(0, x.LastIndexOf("_"));
+            if (!target.Contains(characterId))
             {
-                target.Add(tmpstr);
+                target.Add(characterId);
 
             }
 
@@ -270,13 +270,13 @@ public class LaptopManager : MonoBehaviour
                     for (int j = 0; j < characterStoryKeys.Length; j++)
                     {
                         string cValue = characterStoryKeys[j];
-                        if (datatmp.gainedItem_character.Contains(cValue))
+                        if (userdata.gainedItem_character.Contains(cValue))
                         {
                             GameObject unlockDescriptionPrefab = Instantiate(CharacterDescriptionFab);
                             // FindIndex returns -1 if the item is absent, and LocalizedDescription
                             // would then index out of range.
                             int index = ItemLoader.itemInfo.item.FindIndex(x => x.item_id == cValue);
-                            unlockDescriptionPrefab.GetComponentInChildren<Text>().text = LocalizedDescription(typeCharacter, index, datatmp.language);
+                            unlockDescriptionPrefab.GetComponentInChildren<Text>().text = LocalizedDescription(typeCharacter, index, userdata.language);
                             unlockDescriptionPrefab.transform.SetParent(chara_detail_prefab_description.transform, false);
                         }
                         else
@@ -300,9 +300,9 @@ public class LaptopManager : MonoBehaviour
         }
     }
 
-    private void CreateLocationObeject()
+    private void CreateLocationObject()
     {
-        var datatmp = DataManager.Instance.userdata;
+        var userdata = DataManager.Instance.userdata;
 
         // create all button, set color by userdata
         for (int i = 0; i < LocationLoader.locationInfo.location.Count; i++)
@@ -312,7 +312,7 @@ public class LaptopManager : MonoBehaviour
             iconTmp.name = LocationLoader.locationInfo.location[i].location_id;
 
             // if userdata get this location, add OnClick event. else set locked button. 
-            if (datatmp.gained_Location.Contains(iconTmp.name))
+            if (userdata.gained_Location.Contains(iconTmp.name))
             {
                 // link to Assets/Resources
                 Sprite tmpSprite = Resources.Load<Sprite>(locationFilePath + iconTmp.name);
@@ -329,28 +329,28 @@ public class LaptopManager : MonoBehaviour
         }
 
         // create detail window prefab
-        for (int i = 0; i < datatmp.gained_Location.Count; i++)
+        for (int i = 0; i < userdata.gained_Location.Count; i++)
         {
             // Empty entries in the saved list are skipped so no nameless detail pages are made.
-            if (datatmp.gained_Location[i] != string.Empty)
+            if (userdata.gained_Location[i] != string.Empty)
             {
                 GameObject locationDetailPrefab = Instantiate(LocationDetailFab);
-                locationDetailPrefab.name = datatmp.gained_Location[i];
+                locationDetailPrefab.name = userdata.gained_Location[i];
 
                 // show file detail
                 locationDetailPrefab.transform.SetParent(GameObject.Find("LocationDetail").transform, false);
 
-                Texture2D tmpTex = Resources.Load<Texture2D>(locationFilePath + datatmp.gained_Location[i]);
+                Texture2D tmpTex = Resources.Load<Texture2D>(locationFilePath + userdata.gained_Location[i]);
                 locationDetailPrefab.gameObject.transform.Find("Thumb").GetComponent<RawImage>().texture = tmpTex;
 
                 // Index is -1 when a gained location is missing from the loaded list, and the
                 // lookup on the next line then throws.
-                var index = LocationLoader.locationInfo.location.FindIndex(x => x.location_id == datatmp.gained_Location[i]);
+                var index = LocationLoader.locationInfo.location.FindIndex(x => x.location_id == userdata.gained_Location[i]);
                 var name_location = LocationLoader.locationInfo.location[index].location_zh_tw + "\n" + LocationLoader.locationInfo.location[index].location_en_us;
 
                 locationDetailPrefab.gameObject.transform.Find("Title").GetComponent<Text>().text = name_location;
                 // The description uses the same index as the name, so the two stay aligned.
-                locationDetailPrefab.gameObject.transform.Find("Description").GetComponent<Text>().text = LocalizedDescription(typeLocation, index, datatmp.language);
+                locationDetailPrefab.gameObject.transform.Find("Description").GetComponent<Text>().text = LocalizedDescription(typeLocation, index, userdata.language);
 
                 locationDetailPrefab.GetComponentInChildren<Button>().onClick.AddListener(() => { CancelSfxPlayer.Play(); });
 
@@ -364,9 +364,9 @@ public class LaptopManager : MonoBehaviour
         }
     }
 
-    private void CreateEndingObeject()
+    private void CreateEndingObject()
     {
-        var datatmp = DataManager.Instance.userdata;
+        var userdata = DataManager.Instance.userdata;
 
         // create all button, set color by userdata
         for (int i = 0; i < EndingLoader.endingInfo.ending.Count; i++)
@@ -376,7 +376,7 @@ public class LaptopManager : MonoBehaviour
             iconTmp.name = EndingLoader.endingInfo.ending[i].ending_id;
 
             // if userdata get this ending, add OnClick event. else set locked button. 
-            if (datatmp.gainedItem_ending.Contains(iconTmp.name))
+            if (userdata.gainedItem_ending.Contains(iconTmp.name))
             {
                 // link to Assets/Resources
                 Sprite tmpSprite = Resources.Load<Sprite>(endingFilePath + "button_" + iconTmp.name);
@@ -393,19 +393,19 @@ public class LaptopManager : MonoBehaviour
         }
 
         // create detail window prefab
-        for (int i = 0; i < datatmp.gainedItem_ending.Count; i++)
+        for (int i = 0; i < userdata.gainedItem_ending.Count; i++)
         {
-            if (datatmp.gainedItem_ending[i] != string.Empty)
+            if (userdata.gainedItem_ending[i] != string.Empty)
             {
                 GameObject endingDetailPrefab = Instantiate(EndingDetailFab);
-                endingDetailPrefab.name = datatmp.gainedItem_ending[i];
+                endingDetailPrefab.name = userdata.gainedItem_ending[i];
 
                 // show file detail
                 endingDetailPrefab.transform.SetParent(GameObject.Find("EndingDetail").transform, false);
 
                 // Ending detail images come from a different folder than the gallery button
                 // sprites.
-                Texture2D tmpTex = Resources.Load<Texture2D>(endingImgPath + datatmp.gainedItem_ending[i]);
+                Texture2D tmpTex = Resources.Load<Texture2D>(endingImgPath + userdata.gainedItem_ending[i]);
                 endingDetailPrefab.GetComponent<RawImage>().texture = tmpTex;
 
                 endingDetailPrefab.GetComponent<Button>().onClick.AddListener(() => { CancelSfxPlayer.Play(); });

@@ -64,8 +64,8 @@ public class NewItemNotification : MonoBehaviour
                 {
                     // New character items are trimmed to the character id the same way gained
                     // items are, so several new story items put several badges on one thumbnail.
-                    string tmpstr = x.Substring(0, x.LastIndexOf("_"));
-                    AddNoticeIcon(LaptopM.CharacterThumbs, NoticeIconFab, tmpstr);
+                    string characterId = x.Substring(0, x.LastIndexOf("_"));
+                    AddNoticeIcon(LaptopM.CharacterThumbs, NoticeIconFab, characterId);
                 }
             }
 
@@ -125,7 +125,7 @@ public class NewItemNotification : MonoBehaviour
         LaptopManager LaptopM = GetComponent<LaptopManager>();
         HistoryManager HistoryM = GetComponent<HistoryManager>();
         // Each caller passes one of the four types, whose case finds the thumbnail.
-        Transform transform = null;
+        Transform thumbnail = null;
 
         switch (type)
         {
@@ -134,26 +134,26 @@ public class NewItemNotification : MonoBehaviour
                 // clears all of its story items; note that one id that is a prefix of another
                 // would clear both.
                 data.newItem_character.RemoveAll(x => x.StartsWith(target));
-                transform = LaptopM.CharacterThumbs.Find(target).transform;
+                thumbnail = LaptopM.CharacterThumbs.Find(target).transform;
                 break;
 
             case typeLocation:
                 data.newItem_location.RemoveAll(x => x.StartsWith(target));
-                transform = LaptopM.LocationThumbs.Find(target).transform;
+                thumbnail = LaptopM.LocationThumbs.Find(target).transform;
                 break;
 
             case typeEnding:
                 data.newItem_ending.RemoveAll(x => x.StartsWith(target));
-                transform = LaptopM.EndingThumbs.Find(target).transform;
+                thumbnail = LaptopM.EndingThumbs.Find(target).transform;
                 break;
 
             case typeHistory:
                 data.newItem_history.RemoveAll(x => x.StartsWith(target));
-                transform = HistoryM.HistoryThumbs.Find(target).transform;
+                thumbnail = HistoryM.HistoryThumbs.Find(target).transform;
                 break;
         }
 
-        foreach (Transform child in transform.transform)
+        foreach (Transform child in thumbnail)
         {
             if (child.name.Contains("NoticeIcon"))
             {

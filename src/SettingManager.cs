@@ -133,8 +133,8 @@ public class SettingManager : MonoBehaviour {
         // If player location is set
         if (!string.IsNullOrEmpty(location))
         {
-            GameObject playerLocation = LocationList.transform.Find(location).gameObject;
-            playerLocation.GetComponent<Toggle>().isOn = true;
+            GameObject locationToggle = LocationList.transform.Find(location).gameObject;
+            locationToggle.GetComponent<Toggle>().isOn = true;
         }
     }
 
@@ -181,8 +181,8 @@ public class SettingManager : MonoBehaviour {
         // If player language is set
         if (!string.IsNullOrEmpty(language))
         {
-            GameObject playerLanguage = LanguageList.transform.Find(language).gameObject;
-            playerLanguage.GetComponent<Toggle>().isOn = true;
+            GameObject languageToggle = LanguageList.transform.Find(language).gameObject;
+            languageToggle.GetComponent<Toggle>().isOn = true;
         }
     }
 

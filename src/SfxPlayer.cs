@@ -75,43 +75,43 @@ public class SfxPlayer : MonoBehaviour
     /// </summary>
     public static void DialogueSfx(string type, int currentDialogue, int selNum, int currentAnswer)
     {
-        string currentSfx = string.Empty;
-        string nextSfx = string.Empty;
+        string currentSfxName = string.Empty;
+        string nextSfxName = string.Empty;
 
         switch (type)
         {
             case "dialogue":
                 int dialogueIndex = currentDialogue + 1;
-                currentSfx = DialogueLoader.dialogueInfo.dialogue[currentDialogue].sound_effect;
+                currentSfxName = DialogueLoader.dialogueInfo.dialogue[currentDialogue].sound_effect;
 
                 // The last line has no successor, so its effect is compared with an empty string.
                 if (dialogueIndex < DialogueLoader.dialogueInfo.dialogue.Count)
                 {
-                    nextSfx = DialogueLoader.dialogueInfo.dialogue[dialogueIndex].sound_effect;
+                    nextSfxName = DialogueLoader.dialogueInfo.dialogue[dialogueIndex].sound_effect;
                 }
                 else
                 {
-                    nextSfx = string.Empty;
+                    nextSfxName = string.Empty;
                 }
 
                 break;
             case "answer":
                 int answerIndex = currentAnswer + 1;
-                currentSfx = DialogueLoader.dialogueInfo.dialogue[currentDialogue].select[selNum].following[currentAnswer].sound_effect;
+                currentSfxName = DialogueLoader.dialogueInfo.dialogue[currentDialogue].select[selNum].following[currentAnswer].sound_effect;
 
                 if (answerIndex < DialogueLoader.dialogueInfo.dialogue[currentDialogue].select[selNum].following.Count)
                 {
-                    nextSfx = DialogueLoader.dialogueInfo.dialogue[currentDialogue].select[selNum].following[answerIndex].sound_effect;
+                    nextSfxName = DialogueLoader.dialogueInfo.dialogue[currentDialogue].select[selNum].following[answerIndex].sound_effect;
                 }
                 else
                 {
-                    nextSfx = string.Empty;
+                    nextSfxName = string.Empty;
                 }
 
                 break;
         }
 
-        sfx_id = currentSfx;
+        sfx_id = currentSfxName;
 
         if (!string.IsNullOrEmpty(sfx_id))
         {
@@ -124,7 +124,7 @@ public class SfxPlayer : MonoBehaviour
                 // If the next line shares the effect, it loops and is not restarted while that clip
                 // plays, so it runs across lines. A different effect plays once, and clearing loop
                 // lets an earlier looping clip end after its current pass.
-                if (sfx_id == nextSfx)
+                if (sfx_id == nextSfxName)
                 {
                     // 播放上個音效
                     if (!SfxPlayer.currentSfx.isPlaying || SfxPlayer.currentSfx.clip != sfxs[index])

@@ -91,9 +91,9 @@ public class StoryCityController : MonoBehaviour {
 
     private void SetFlyingScreen(bool isOn)
     {
-        float isAlpha = isOn ? 1.0f : 0.0f;
+        float alpha = isOn ? 1.0f : 0.0f;
         FlyingScrn.GetComponent<RawImage>().raycastTarget = isOn;
-        FlyingScrn.GetComponent<RawImage>().CrossFadeAlpha(isAlpha, fadeSpeed, false);
+        FlyingScrn.GetComponent<RawImage>().CrossFadeAlpha(alpha, fadeSpeed, false);
         TouchProtector.SetActive(isOn);
     }
 
@@ -122,12 +122,12 @@ public class StoryCityController : MonoBehaviour {
             return;
         }
 
-        var userdataTmp = DataManager.Instance.userdata.story_location;
-        if (userdataTmp == "NYL")
+        var storyLocation = DataManager.Instance.userdata.story_location;
+        if (storyLocation == "NYL")
         {
             DataManager.Instance.userdata.story_location = "TPL";
         }
-        else if (userdataTmp == "TPL")
+        else if (storyLocation == "TPL")
         {
             DataManager.Instance.userdata.story_location = "NYL";
         }

@@ -188,11 +188,11 @@ public class TextureLoader : MonoBehaviour
 
             if (oneDialogue.select != null)
             {
-                foreach (DialogueLoader.Selection onesSelection in oneDialogue.select)
+                foreach (DialogueLoader.Selection oneSelection in oneDialogue.select)
                 {
-                    if (onesSelection.following != null)
+                    if (oneSelection.following != null)
                     {
-                        foreach (DialogueLoader.FollowingDialogue oneFollowing in onesSelection.following)
+                        foreach (DialogueLoader.FollowingDialogue oneFollowing in oneSelection.following)
                         {
                             if (!string.IsNullOrEmpty(oneFollowing.effect_obj.type) && !string.IsNullOrEmpty(oneFollowing.effect_obj.target))
                             {

@@ -136,13 +136,13 @@ public class TicketManager : MonoBehaviour
             {
                 // Only one of the two TP11 branches stays listed, chosen by whether
                 // TP11_choosing_love was selected. Only the first matching entry is removed.
-                int clairvoyantIndex = ticketList.FindIndex(x => x.condition == "TP11_choosing_duty");
-                ticketList.RemoveAt(clairvoyantIndex);
+                int unchosenBranchIndex = ticketList.FindIndex(x => x.condition == "TP11_choosing_duty");
+                ticketList.RemoveAt(unchosenBranchIndex);
             }
             else
             {
-                int clairvoyantIndex = ticketList.FindIndex(x => x.condition == "TP11_choosing_love");
-                ticketList.RemoveAt(clairvoyantIndex);
+                int unchosenBranchIndex = ticketList.FindIndex(x => x.condition == "TP11_choosing_love");
+                ticketList.RemoveAt(unchosenBranchIndex);
             }
         }
 
@@ -151,11 +151,11 @@ public class TicketManager : MonoBehaviour
         {
             // Only the first CP note is removed here. Any others are skipped by the CP check in
             // the loop below.
-            int elimitationEndIndex = ticketList.FindIndex(x => x.next_mission.Contains("CP"));
+            int eliminationEndIndex = ticketList.FindIndex(x => x.next_mission.Contains("CP"));
 
-            if (elimitationEndIndex != -1)
+            if (eliminationEndIndex != -1)
             {
-                ticketList.RemoveAt(elimitationEndIndex);
+                ticketList.RemoveAt(eliminationEndIndex);
             }
         }
 

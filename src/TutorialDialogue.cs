@@ -116,10 +116,10 @@ public class TutorialDialogue : MonoBehaviour
         // hides the image through alpha 0.
         if (!string.IsNullOrEmpty(imgPath))
         {
-            var go = TextureLoader.facialExp_List.Find(x => x.name == imgPath);
-            if (go != null)
+            var texture = TextureLoader.facialExp_List.Find(x => x.name == imgPath);
+            if (texture != null)
             {
-                dsCharImg.texture = go;
+                dsCharImg.texture = texture;
 
                 //表情(去背圖) 開啟顯示開關
                 charImgAlpha.a = 1;
@@ -203,8 +203,8 @@ public class TutorialDialogue : MonoBehaviour
         if (!string.IsNullOrEmpty(fileName))
         {
             // List.Find returns null when no texture has that name, which clears the background.
-            var go = TextureLoader.bgImage_List.Find(x => x.name == fileName);
-            DialogueScrn.GetComponent<RawImage>().texture = go;
+            var texture = TextureLoader.bgImage_List.Find(x => x.name == fileName);
+            DialogueScrn.GetComponent<RawImage>().texture = texture;
         }
     }
 
